@@ -40,11 +40,12 @@ TransactionsDetailsTable T,OperationsTable O where t.Operation_ID = o.Operation_
                     decimal.TryParse(dr["Item_Discount"].ToString(), out disc);
                     decimal.TryParse(dr["CPRIC"].ToString(), out cPRIC);
                     string op = dr["Operation_Type"].ToString();
-                    // Only lines whose operation type is "-" are adjusted. Their cost is negated
-                    // so that summing CPRIC across mixed operations nets those lines out.
+                    // Only lines whose operation type is "-" are adjusted. Their net price (price
+                    // less discount) and cost are negated so that summing SPRIC and CPRIC across
+                    // mixed operations nets those lines out.
                     if(op== "-")
                     {
-                        sPRIC = sPRIC - disc - 1;
+                        sPRIC = (sPRIC - disc) * -1;
                         cPRIC = cPRIC * -1;
                     }
                     // Item_Discount is read but not exported. Consumers get only the adjusted
@@ -88,7 +89,7 @@ TransactionsDetailsTable T,OperationsTable O where t.Operation_ID = o.Operation_
                     string op = dr["Operation_Type"].ToString();
                     if (op == "-")
                     {
-                        sPRIC = sPRIC - disc - 1;
+                        sPRIC = (sPRIC - disc) * -1;
                         cPRIC = cPRIC * -1;
                     }
                     list.Add(new
