@@ -12,7 +12,7 @@ namespace DAL.Reports.Tests
             List<object> rows = new Profits().getSalesProfit(1, 20261201, 20261231);
 
             // Supplier 1's items in operations 3, 4 and 7; its purchase lines (operation 1) are left out.
-            Assert.Equal(new[] { 10, 11, 12, 13 }, rows.Select(r => (int)(long)P(r, "INVNO")).OrderBy(n => n));
+            Assert.Equal(new long[] { 10, 11, 12, 13 }, rows.Select(r => (long)P(r, "INVNO")).OrderBy(n => n));
             object sale = rows.Single(r => (long)P(r, "INVNO") == 10);
             Assert.Equal(10m, P(sale, "SPRIC"));
             Assert.Equal(6m, P(sale, "CPRIC"));

@@ -1,5 +1,7 @@
 using DALHelper;
 using System;
+using System.Data;
+using System.Linq;
 using Stubs;
 
 namespace DAL.Reports.Tests
@@ -30,6 +32,14 @@ namespace DAL.Reports.Tests
         protected static object P(object row, string name)
         {
             return row.GetType().GetProperty(name).GetValue(row);
+        }
+
+        /// <summary>
+        /// A table's rows, each as its values joined by '|', sorted.
+        /// </summary>
+        protected static string[] Lines(DataTable dt)
+        {
+            return dt.Rows.Cast<DataRow>().Select(dr => string.Join("|", dr.ItemArray)).OrderBy(s => s).ToArray();
         }
 
         protected static decimal D(object value)

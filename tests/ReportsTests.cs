@@ -22,8 +22,7 @@ namespace DAL.Reports.Tests
         [Fact]
         public void SalesmanTotalsPerOperationIncludeTax1()
         {
-            DataTable totals = new Salesman().getUserReport(20261201, 20261231, 7);
-            Assert.Equal(new[] { "3:44.5", "4:10.75", "7:27.5" }, totals.Rows.Cast<DataRow>().Select(dr => dr["operation_id"] + ":" + dr["Total"]).OrderBy(s => s));
+            Assert.Equal(new[] { "3|Sales|44.5", "4|Sales Return|10.75", "7|Cash Sales|27.5" }, Lines(new Salesman().getUserReport(20261201, 20261231, 7)));
         }
 
         [Fact]

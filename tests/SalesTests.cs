@@ -7,11 +7,6 @@ namespace DAL.Reports.Tests
 {
     public class SalesTests : ReportTest
     {
-        static string[] Lines(DataTable dt)
-        {
-            return dt.Rows.Cast<DataRow>().Select(dr => string.Join("|", dr.ItemArray)).OrderBy(s => s).ToArray();
-        }
-
         [Fact]
         public void UserReportSumsOneUsersSalesOnOneDayOrOverARange()
         {

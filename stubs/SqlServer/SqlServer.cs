@@ -94,7 +94,7 @@ namespace Stubs
                         else if (type == 0x01)
                         {
                             request.BaseStream.Position = request.ReadInt32();
-                            Execute(w, new string(request.ReadChars((int)(request.BaseStream.Length - request.BaseStream.Position) / 2)), new List<KeyValuePair<string, object>>());
+                            Execute(w, new string(request.ReadChars((int)(request.BaseStream.Length - request.BaseStream.Position) / 2)), null);
                         }
                         else if (type == 0x03)
                         {
