@@ -65,7 +65,7 @@ namespace DAL.Reports
         /// <summary>
         /// Grand totals of amount plus VATLIN for sales (operation 3) and returns (operation 4) in
         /// the range. The outer SUM yields one row even when the range is empty, and its values are
-        /// then NULL.
+        /// then 0, as each half of the union still gives one row with a 0 in the other's column.
         /// </summary>
         public DataTable getSummaryReport(int FDate,int TDate)
         {
